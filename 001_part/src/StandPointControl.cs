@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+[System.Serializable]
+public class StandPointControl : MonoBehaviour
+{
+	
+	public GameObject standPlayerPoint;
+
+	public List<StandPoint> standPoint;
+
+	public StandPointControl ()
+	{
+	}
+	
+	public virtual StandPoint getAvailableStandPoint ()
+	{
+		// Claims the first free point, marking it taken before returning; null when all are taken.
+		foreach (StandPoint point	in	 standPoint) {
+			if (point.isAvailable ()) {
+				point.setAvailable (false);
+				return point;
+			}
+		}
+		return null;
+	}
+	
+	/// <summary>
+	/// True only when every point is free, not when at least one is.
+	/// </summary>
+	public virtual bool hasAvailableStandPoint ()
+	{
+		foreach (StandPoint point	in	 standPoint) {
+			if (!point.isAvailable ()) {
+				return false;
+			}
+		}
+		return true;
+	}
+}
