@@ -175,6 +175,19 @@ public class GuiGameControl : MonoBehaviour
 
 	private int loop;
 
+	public virtual void Start()
+	{
+		gameManager = (GameManager)GameObject.Find("GameManager").GetComponent(typeof(GameManager));
+		dataManager = (DataManager)GameObject.Find("DatabaseListener").GetComponent(typeof(DataManager));
+		shopProfile = dataManager.shopProfile;
+		playerProfile = dataManager.player;
+		happyUI = (UISprite)happySprite.GetComponent(typeof(UISprite));
+		moneyUI = (UISprite)moneySprite.GetComponent(typeof(UISprite));
+		// The day runs at the speed the menu chose; power-ups not owned can't be pressed.
+		Time.timeScale = GameManager.gameTimeScale;
+		SetSkillDeactive();
+	}
+
 	public virtual void NextDialog()
 	{
 		countingDialog++;

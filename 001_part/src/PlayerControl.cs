@@ -56,7 +56,7 @@ public class PlayerControl : CharacterBehaviour
 		equipment = new GameObject[4];
 	}
 
-	public override void Start()
+	public virtual void Start()
 	{
 		source = (AudioSource)gameObject.GetComponent(typeof(AudioSource));
 		anim = animation;
@@ -159,7 +159,7 @@ public class PlayerControl : CharacterBehaviour
 	/// example, Solve 2 plus LevelSolve 2 gives 3 × 0.3 = 0.9 s off each child-handling time. This
 	/// adds to the inspector values, so calling it twice would apply it twice.
 	/// </summary>
-	public override void GetPlayerStat()
+	public virtual void GetPlayerStat()
 	{
 		// playerState doubles as the animation key read by LateUpdate. Because PlayAnimation only
 		// cross-fades when the state name changes, a call with the same state but a different clip
@@ -192,7 +192,7 @@ public class PlayerControl : CharacterBehaviour
 		}
 	}
 
-	public override void LateUpdate()
+	public virtual void LateUpdate()
 	{
 		if (gameObject.active)
 		{
@@ -248,7 +248,7 @@ public class PlayerControl : CharacterBehaviour
 	/// The desk, delivery and customer targets count as walkable only when she is idle or serving
 	/// at the counter or info desk. During any other clearing, only the floor accepts taps.
 	/// </summary>
-	public override bool isCanWalk(Vector2 fingerPos)
+	public virtual bool isCanWalk(Vector2 fingerPos)
 	{
 		Ray ray = Camera.mainCamera.ScreenPointToRay(fingerPos);
 		RaycastHit raycastHit = default(RaycastHit);
@@ -276,7 +276,7 @@ public class PlayerControl : CharacterBehaviour
 		return result;
 	}
 
-	public override IEnumerator PlayerMove(Vector2 inputPosition)
+	public virtual IEnumerator PlayerMove(Vector2 inputPosition)
 	{
 		Ray ray = Camera.mainCamera.ScreenPointToRay(inputPosition);
 		RaycastHit raycastHit = default(RaycastHit);
@@ -432,7 +432,7 @@ public class PlayerControl : CharacterBehaviour
 	/// <summary>
 	/// A tap on the desk she is already serving is ignored. Any other hit restarts movement.
 	/// </summary>
-	public override void PlayerMoveWhileClearing(Vector2 inputPosition)
+	public virtual void PlayerMoveWhileClearing(Vector2 inputPosition)
 	{
 		Ray ray = Camera.mainCamera.ScreenPointToRay(inputPosition);
 		RaycastHit raycastHit = default(RaycastHit);
@@ -474,7 +474,7 @@ public class PlayerControl : CharacterBehaviour
 	/// npcCon here is whichever customer was last set. For serving at the desks, that is the queue
 	/// head being served.
 	/// </summary>
-	public override void CancelClear()
+	public virtual void CancelClear()
 	{
 		if (clearState == "clear_askinfo")
 		{
@@ -489,7 +489,7 @@ public class PlayerControl : CharacterBehaviour
 		clearState = "none";
 	}
 
-	public override IEnumerator ClearAskInfo()
+	public virtual IEnumerator ClearAskInfo()
 	{
 		// With an empty queue she just waits, and LateUpdate re-runs this. Otherwise she keeps
 		// serving the head of the queue until the queue is empty.
@@ -522,7 +522,7 @@ public class PlayerControl : CharacterBehaviour
 		}
 	}
 
-	public override IEnumerator ClearBuyBook()
+	public virtual IEnumerator ClearBuyBook()
 	{
 		int _count = gameManager.queueBuying.Count;
 		if (_count <= 0)
@@ -555,7 +555,7 @@ public class PlayerControl : CharacterBehaviour
 	/// Only the first matching unresolved state is handled. Sitting and talking wait 0.3 s for the
 	/// poke before the customer is marked as clearing.
 	/// </summary>
-	public override IEnumerator SetClearStateNpcOnShelf()
+	public virtual IEnumerator SetClearStateNpcOnShelf()
 	{
 		playerCanControl = false;
 		if (npc != null && npcCon.npcState == NPCControl.StateBehaviour.AskBook && !npcCon.clearAskBook)
@@ -612,12 +612,12 @@ public class PlayerControl : CharacterBehaviour
 		clearState = "none";
 	}
 
-	public override void PlayerGetDestination(GameObject destinationObject)
+	public virtual void PlayerGetDestination(GameObject destinationObject)
 	{
 		destinationPos = destinationObject.transform.position;
 	}
 
-	public override void PlayAnimation(string state, string animationName)
+	public virtual void PlayAnimation(string state, string animationName)
 	{
 		if (playerState != state)
 		{
@@ -630,7 +630,7 @@ public class PlayerControl : CharacterBehaviour
 	/// Destroying the equipped pieces and the player here means any disable, not only time-up,
 	/// removes her for good.
 	/// </summary>
-	public override void OnDisable()
+	public virtual void OnDisable()
 	{
 		if (equipment[0] != null)
 		{

@@ -10,7 +10,7 @@ public class PlayerEquipment : MonoBehaviour
     private GameObject target;
 
     // Use this for initialization
-    override public void Start ()
+    virtual public void Start ()
     {
 	    // In tutorial mode the target is not looked up here, so SetTarget must run before Start.
 	    if (!isTutorial) target = GameObject.Find(targetName);
@@ -53,7 +53,7 @@ public class PlayerEquipment : MonoBehaviour
         }
 	}
 
-	public override void SetTarget(GameObject _target)
+	public virtual void SetTarget(GameObject _target)
 	{
 		target = _target;
 	}

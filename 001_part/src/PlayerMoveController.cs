@@ -72,7 +72,7 @@ using System.Linq;
 
   private bool isClearing = false;
 
-  public override void Start() {
+  public virtual void Start() {
     dataManager = (DataManager)UnityEngine.GameObject.Find("DatabaseListener").GetComponent(typeof(DataManager));
     dataManager.LoadProfile();
     dataManager.LoadConfig();
@@ -139,7 +139,7 @@ using System.Linq;
     }
   }
 
-  public override void Update() {
+  public virtual void Update() {
     if (!getGameManager.isPause && !getGameManager.isTimeUp)
     {
       PlayerInput();
@@ -163,7 +163,7 @@ using System.Linq;
     }
   }
 
-  public override void LateUpdate() {
+  public virtual void LateUpdate() {
     // Touching the door sensor is checked every frame while the player is within 5 units of the
     // door, so GetHit can be called many frames in a row.
     if ((door.position-trans.position).magnitude < 5) {
@@ -178,7 +178,7 @@ using System.Linq;
     }
   }
 
-  public override void PlayerInput() {
+  public virtual void PlayerInput() {
     if (UnityEngine.Input.GetMouseButtonDown(0) && playerCanControl && !getGameManager.isPause)
     {
       // A click resets the task timer only when no task animation is locked in. A click during a
@@ -189,7 +189,7 @@ using System.Linq;
     }
   }
 
-  public override IEnumerator PlayerPlayAnimation() {
+  public virtual IEnumerator PlayerPlayAnimation() {
     if (playerState == PState.Idle && clearState == CState.None)
     {
       if (!animation.IsPlaying("stand2"))
@@ -289,7 +289,7 @@ using System.Linq;
     }
   }
 
-  public override IEnumerator PlayerStateChange() {
+  public virtual IEnumerator PlayerStateChange() {
     bool ad = true;
     if (playerState == PState.Idle)
     {
@@ -508,7 +508,7 @@ using System.Linq;
     }
   }
 
-  public override IEnumerator PlayerMove(UnityEngine.Vector2 inputPosition) {
+  public virtual IEnumerator PlayerMove(UnityEngine.Vector2 inputPosition) {
     // Create a ray from the Mouse click position
     UnityEngine.Ray ray = UnityEngine.Camera.mainCamera.ScreenPointToRay(inputPosition);
     UnityEngine.RaycastHit raycastHit = new UnityEngine.RaycastHit();
@@ -593,7 +593,7 @@ using System.Linq;
     }
   }
 
-  public override void SetClearStateNpcOnShelf() {
+  public virtual void SetClearStateNpcOnShelf() {
     NPCControl getNPC = (NPCControl)getObj.GetComponent(typeof(NPCControl));
     // A customer whose state is not one of the four listed is claimed but gets no clear state.
     if (getNPC.clearable)
@@ -610,11 +610,11 @@ using System.Linq;
     }
   }
 
-  public override void PlayerGetDestination(UnityEngine.GameObject destinationObject) {
+  public virtual void PlayerGetDestination(UnityEngine.GameObject destinationObject) {
     destinationPos = destinationObject.transform.position;
   }
 
-  public override void PlayAnimation(string animationName) {
+  public virtual void PlayAnimation(string animationName) {
     // All animations cross-fade over 0.1 seconds, so calling this again for an animation already
     // playing does not cause a hard restart.
     animation.CrossFade(animationName, 0.1f);

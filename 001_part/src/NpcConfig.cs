@@ -1,0 +1,8 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class NpcConfig
+{
+    public List<NpcPerson> personConfigList = new List<NpcPerson>();
+}
