@@ -188,7 +188,7 @@ public class GameManager : MonoBehaviour {
 	public bool xmasHappyBonus;
 	
 	[HideInInspector]
-	public int bonusMoneyEffect;
+	public float bonusMoneyEffect;
 	
 	public GameObject buyPoint;
 	public GameObject askPoint;

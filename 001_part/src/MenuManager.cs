@@ -542,20 +542,15 @@ public virtual void LoadScene ()
         GameManager.gameTimeScale = 1;
         Application.LoadLevel("Level1");
     }
-    if (this.levelIndex >= 6 && this.levelIndex <= 9)
+    if (this.levelIndex >= 6 && this.levelIndex <= 10)
     {
         GameManager.gameTimeScale = 1;
         Application.LoadLevel("Level2");
     }
-    if (this.levelIndex >= 10 && this.levelIndex <= 11)
+    if (this.levelIndex >= 11 && this.levelIndex <= 15)
     {
         GameManager.gameTimeScale = 1;
         Application.LoadLevel("Level3");
-    }
-    if (this.levelIndex >= 12 && this.levelIndex <= 15)
-    {
-        GameManager.gameTimeScale = 1;
-        Application.LoadLevel("Level4");
     }
     if (this.levelIndex >= 16 && this.levelIndex <= 20)
     {

@@ -185,6 +185,7 @@ public class NPCControl : MonoBehaviour {
 			if(clearingTime >= (dampingDecreaseMood + gameManager.countItemHappy * 0.25f) * 2){
 				isClearing = false;
 				clearingText = string.Empty;
+				clearingTime = 0;
 			}
 		}
 
@@ -634,9 +635,9 @@ public class NPCControl : MonoBehaviour {
 				SoundManager.PlaySound(source, askInfoSound, false);
 			}
 			else{
-				// Indices 4 and above have no slot here: an asking customer gives up and browses,
+				// Indices 5 and above have no slot here: an asking customer gives up and browses,
 				// a buying customer leaves unhappy.
-				if(queueAskIndex < 4)
+				if(queueAskIndex < 5)
 					yield return StartCoroutine(characterMoving.CharacterMoveTo(gameManager.infoStandPoint[queueAskIndex], this.gameObject, Vector3.zero, true));
 				else{
 					npcState = StateBehaviour.BookShelf;
@@ -655,7 +656,7 @@ public class NPCControl : MonoBehaviour {
 				SoundManager.PlaySound(source, buyBookSound, false);
 			}
 			else{
-				if(queueBuyIndex < 4)
+				if(queueBuyIndex < 5)
 					yield return StartCoroutine(characterMoving.CharacterMoveTo(gameManager.counterStandPoint[queueBuyIndex], this.gameObject, Vector3.zero, true));
 				else
 					IDontWannaBuyAnymore();

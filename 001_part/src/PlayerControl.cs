@@ -172,8 +172,8 @@ public class PlayerControl : CharacterBehaviour
 		timeClearCounter = timeClearCounter - 0.3f * (playerProfile.profile[0].Serve + playerProfile.profile[0].LevelServe - 1);
 		timeClearShelf = timeClearShelf - 0.3f * (playerProfile.profile[0].Serve + playerProfile.profile[0].LevelServe - 1);
 		timeClearAskInfo = timeClearAskInfo - 0.3f * (playerProfile.profile[0].Serve + playerProfile.profile[0].LevelServe - 1);
-		// The cast truncates. Money 3 plus LevelMoney 2 gives 0.05 × 4 = 0.2, which becomes 0.
-		gameManager.bonusMoneyEffect = (int)(0.05f * (playerProfile.profile[0].Money + playerProfile.profile[0].LevelMoney - 1));
+		// Money 3 plus LevelMoney 2 gives 0.05 × 4 = 0.2, a fifth more pay from each customer.
+		gameManager.bonusMoneyEffect = 0.05f * (playerProfile.profile[0].Money + playerProfile.profile[0].LevelMoney - 1);
 		// Only the crying time is tested, but all four child-handling times are set to the 0.5 s
 		// floor together.
 		if (!(timeClearCrying >= 0.5f))
