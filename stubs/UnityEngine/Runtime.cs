@@ -111,9 +111,16 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Prints messages, collapsing a message repeated frame after frame into one line.</summary>
     public static class Debug
     {
-        public static void Log(object message) => Console.WriteLine("[log] " + message);
-        public static void LogError(object message) => Console.WriteLine("[log error] " + message);
+        static string last;
+        public static void Log(object message) => Print("[log] " + message);
+        public static void LogError(object message) => Print("[log error] " + message);
+        static void Print(string line)
+        {
+            if (line != last) Console.WriteLine(line);
+            last = line;
+        }
     }
 }
