@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using static Build;
 
-/// <summary>A day in the shop, seen from above: door at the bottom, shelves at the top, the info
+/// <summary>A day in the shop, seen from above: door at the bottom, two rows of shelves at the top, the info
 /// desk on the left, the counter and the delivery point on the right.</summary>
 public static partial class Scenes
 {
@@ -17,7 +17,7 @@ public static partial class Scenes
 
         Desk("AskInfo", "AskInfo", -6);
         Desk("Counter", "Counter", 6);
-        for (int i = 0; i < 4; i++) Box(Obj("StandPoint", Obj("Shelf" + (i + 1), null, -6 + 4 * i, 0, 5, "Shelf").transform, 0, 0, -1.5f, "StandPoint"), enabled: false).gameObject.AddComponent<NpcStandPoint>();
+        for (int i = 0; i < 12; i++) Box(Obj("StandPoint", Obj("Shelf" + (i + 1), null, -10 + 4 * (i % 6), 0, i < 6 ? 8 : 4, "Shelf").transform, 0, 0, -1.5f, "StandPoint"), enabled: false).gameObject.AddComponent<NpcStandPoint>();
         for (int i = 0; i < 3; i++) Box(Obj("PlayingPoint" + (i + 1), null, -3 + 3 * i, 0, i == 1 ? 1 : 0, "PlayingPoint"), enabled: false).gameObject.AddComponent<NpcStandPoint>();
         for (int i = 0; i < 3; i++) Obj("XmasPoint" + (i + 1), null, -4 + 4 * i, 0, -2, "XmasPoint");
         GameObject delivery = Obj("DeliveryPoint", null, 10, 0, -6, "DeliveryPoint");

@@ -52,7 +52,7 @@ public static class GameHost
             case "wait": Engine.Run(Number(arg)); break;
             case "tap": Tap(arg); break;
             case "press": Press(arg); break;
-            case "next": for (int i = 0; i < 20 && GameObject.Find("ButtonNextDialog") != null; i++) Press("ButtonNextDialog"); break;
+            case "next": Next(); break;
             case "gui": GUI.Press(arg); Engine.Frame(); break;
             case "back": Input.ReleaseKey(KeyCode.Escape); Engine.Frame(); break;
             case "show": Show(); break;
@@ -90,9 +90,17 @@ public static class GameHost
     {
         HostButton button = UnityEngine.Object.FindObjectsOfType(typeof(HostButton)).Cast<HostButton>().FirstOrDefault(b => b.name == name);
         Vector3 p = button == null ? Vector3.zero : button.transform.position;
-        if (button == null || (button.collider != null && !button.collider.enabled) || Math.Abs(p.x) > 2000 || Math.Abs(p.y) > 2000) { output.WriteLine("no button " + name + " to press"); return; }
+        if (button == null || (button.collider != null && !button.collider.enabled) || Math.Abs(p.x) > 800 || Math.Abs(p.y) > 800) { output.WriteLine("no button " + name + " to press"); return; }
         button.Press();
         Engine.Frame();
+    }
+
+    /// <summary>Presses the dialog's next button until that dialog closes or another one opens.</summary>
+    static void Next()
+    {
+        GuiGameControl gui = (GuiGameControl)GameObject.Find("UI_Game_Root")?.GetComponent(typeof(GuiGameControl));
+        string id = gui?.dialogID;
+        for (int i = 0; i < 20 && gui != null && gui.dialogPanel.active && gui.dialogID == id; i++) Press("ButtonNextDialog");
     }
 
     static NPCControl[] Customers() =>
@@ -116,7 +124,7 @@ public static class GameHost
         foreach (UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>())
         {
             Vector3 p = label.transform.position;
-            if (label.text.Length > 0 && Math.Abs(p.x) < 2000 && Math.Abs(p.y) < 2000) output.WriteLine($"  {label.name}: {label.text}");
+            if (label.text.Length > 0 && Math.Abs(p.x) < 800 && Math.Abs(p.y) < 800) output.WriteLine($"  {label.name}: {label.text}");
         }
         foreach (string shown in GUI.Shown) output.WriteLine("  gui " + shown);
     }

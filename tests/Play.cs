@@ -30,6 +30,7 @@ public static class Play
         {
             for (int i = 2; i <= level; i++) data.levelProfile.levelList.Add(new Level(i, 0, 0, "true"));
             profile?.Invoke(data);
+            PlayerPrefs.SetInt("Page", (level - 1) / 5);
         });
         Do("press Level " + ((level - 1) / 5 + 1) + "-" + ((level - 1) % 5 + 1));
         Do("press ButtonPlay");
@@ -86,7 +87,8 @@ public static class Bot
             {
                 GameManager gm = Play.Script<GameManager>("GameManager");
                 NPCControl[] customers = Play.Customers;
-                int asking = System.Array.FindIndex(customers, c => c.npcState == NPCControl.StateBehaviour.AskBook && !c.clearAskBook && c.readingPoint != null && c.readingPoint.collider.enabled);
+                int asking = System.Array.FindIndex(customers, c => (c.npcState == NPCControl.StateBehaviour.AskBook && !c.clearAskBook && c.readingPoint != null && c.readingPoint.collider.enabled)
+                    || Disturbing.Contains(c.npcState) || (c.npcState == NPCControl.StateBehaviour.Playing && c.isPlaying));
                 if (shelves && asking >= 0) Play.Do("tap #" + (asking + 1));
                 else if (gm.queueDeliver.Count > 0) Play.Do("tap DeliveryPoint");
                 else if (gm.queueAsking.Count > 0 && !Play.Field<string>(tidaObject.GetComponent(typeof(PlayerControl)), "playerState").Contains("askinfo")) Play.Do("tap AskInfo");
@@ -95,6 +97,8 @@ public static class Bot
             Play.Run(0.5f);
         }
     }
+
+    static readonly NPCControl.StateBehaviour[] Disturbing = { NPCControl.StateBehaviour.Crying, NPCControl.StateBehaviour.Sitting, NPCControl.StateBehaviour.Talking };
 
     static bool Idle(PlayerControl tida) =>
         Play.Field<string>(tida, "clearState") == "none" && !tida.charStatus.nowWalk && Play.Field<bool>(tida, "playerCanControl");

@@ -183,6 +183,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject copy = CopyTree(src.transform, null, map).gameObject;
             copy.isPrefab = false;
+            copy.name += "(Clone)";
             copy.transform.parent = null;
             if (position.HasValue) copy.transform.position = position.Value;
             if (rotation.HasValue) copy.transform.rotation = rotation.Value;
