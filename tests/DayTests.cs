@@ -5,20 +5,10 @@ using Xunit;
 
 public class DayTests
 {
-    /// <summary>Spawns a customer as GameManager's timer does; the day's own customers are held back.</summary>
-    static NPCControl Spawn(GameManager gm, string kind)
-    {
-        Play.SetField(gm, "maximumNPC", 0);
-        gm.listNPCDisturb.Clear();
-        gm.StartCoroutine(gm.CreateNPC(kind));
-        return Play.Customers.Last();
-    }
-
     [Fact]
     public void CustomersComeAreServedPayAndLeave()
     {
-        UnityEngine.Random.seed = 3;
-        GameManager gm = Play.StartDay(2);
+        GameManager gm = Play.StartDay(2, seed: 3);
         Assert.InRange(gm.GetTime(), 58f, 63f);
         Assert.Equal(new[] { "Boy", "Girl", "StudentGirl" }, gm.listNPCNormal);
         Bot.Serve(40);
@@ -32,7 +22,7 @@ public class DayTests
     {
         GameManager gm = Play.StartDay(2);
         Play.Do("next");
-        NPCControl boy = Spawn(gm, "boy");
+        NPCControl boy = Play.Spawn(gm, "boy");
         Play.Until(() => boy.GetCharacterMood() <= 78, 30);
         Assert.Same(boy.heart.tex[4], boy.heart.guiTexture.texture);
         Play.Until(() => boy == null, 90);
@@ -48,7 +38,7 @@ public class DayTests
         Play.Do("next");
         for (int i = 0; i < 6 && gm.queueAsking.Count < 5; i++)
         {
-            NPCControl c = Spawn(gm, "boy");
+            NPCControl c = Play.Spawn(gm, "boy");
             Play.Run(0.1f);
             c.npcState = NPCControl.StateBehaviour.AskInfo;
             Play.Until(() => gm.queueAsking.Contains(c.gameObject), 20);
@@ -65,7 +55,7 @@ public class DayTests
     {
         GameManager gm = Play.StartDay(2);
         Play.Do("next");
-        NPCControl boy = Spawn(gm, "boy");
+        NPCControl boy = Play.Spawn(gm, "boy");
         for (int serving = 0; serving < 2; serving++)
         {
             boy.isClearing = true;
@@ -114,7 +104,6 @@ public class DayTests
     [Fact]
     public void TheTutorialDayOpensItsDialogsInOrderAndStopsTimeWhileTheyShow()
     {
-        UnityEngine.Random.seed = 1;
         GameManager gm = Play.StartDay(1);
         GuiGameControl gui = Play.Script<GuiGameControl>("UI_Game_Root");
         var seen = new List<string>();
@@ -178,7 +167,7 @@ public class DayTests
         Assert.Same(GameObject.Find("Tida").transform.FindChild("Hips"), hat.bones[0]);
 
         Play.Do("next");
-        NPCControl boy = Spawn(gm, "boy");
+        NPCControl boy = Play.Spawn(gm, "boy");
         Play.Run(0.1f);
         Play.SetField(boy, "clearMinMoney", 100);
         Play.SetField(boy, "clearMaxMoney", 100);

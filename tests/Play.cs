@@ -10,10 +10,11 @@ public static class Play
     public static StringWriter Output = new StringWriter();
 
     /// <summary>A new game, on the level menu.</summary>
-    public static MenuManager NewGame(Action<DataManager> profile = null)
+    public static MenuManager NewGame(Action<DataManager> profile = null, int seed = 1)
     {
         Output = new StringWriter();
         GameHost.Start(null, Output);
+        UnityEngine.Random.seed = seed;
         Until(() => Application.loadedLevelName == "1_Title", 5);
         profile?.Invoke(Data);
         Data.SaveProfile();
@@ -24,14 +25,14 @@ public static class Play
     }
 
     /// <summary>Starts the given day from the menu and waits for the curtain to open.</summary>
-    public static GameManager StartDay(int level, Action<DataManager> profile = null)
+    public static GameManager StartDay(int level, Action<DataManager> profile = null, int seed = 1)
     {
         MenuManager menu = NewGame(data =>
         {
             for (int i = 2; i <= level; i++) data.levelProfile.levelList.Add(new Level(i, 0, 0, "true"));
             profile?.Invoke(data);
             PlayerPrefs.SetInt("Page", (level - 1) / 5);
-        });
+        }, seed);
         Do("press Level " + ((level - 1) / 5 + 1) + "-" + ((level - 1) % 5 + 1));
         Do("press ButtonPlay");
         Until(() => GameObject.Find("GameManager") != null, 5);
@@ -70,6 +71,15 @@ public static class Play
 
     public static void SetField(object target, string name, object value) =>
         target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+
+    /// <summary>Spawns a customer as GameManager's timer does; the day's own customers are held back.</summary>
+    public static NPCControl Spawn(GameManager gm, string kind)
+    {
+        SetField(gm, "maximumNPC", 0);
+        gm.listNPCDisturb.Clear();
+        gm.StartCoroutine(gm.CreateNPC(kind));
+        return Customers.Last();
+    }
 
     public static bool DialogOpen => GameObject.Find("DialogPanel") != null;
 }

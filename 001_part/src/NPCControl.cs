@@ -1300,7 +1300,7 @@ public class NPCControl : MonoBehaviour {
 						gameManager.xmasMoneyBonus = true;
 						guiGameControl.ShowCoinFX();
 					}
-					if(npcName.IndexOf("happy") != -1)
+					if(npcName.IndexOf("heart") != -1)
 						gameManager.xmasHappyBonus = true;
 					Debug.Log("disturbingTime : " + disturbingTime + " / playingTime : " + playingTime);
 					emo.ShowDisturbEmotion();
@@ -1340,7 +1340,7 @@ public class NPCControl : MonoBehaviour {
 						npcState = StateBehaviour.WalkOut;
 						if(npcName.IndexOf("money") != -1)
 							gameManager.xmasMoneyBonus = false;
-						if(npcName.IndexOf("happy") != -1)
+						if(npcName.IndexOf("heart") != -1)
 							gameManager.xmasHappyBonus = false;
 						emo.HideDisturbEmotion();
 					}
