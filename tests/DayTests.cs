@@ -174,4 +174,27 @@ public class DayTests
         boy.AddPointAndMoney();
         Assert.Equal(120, gm.totalMoney);
     }
+
+    [Fact]
+    public void DoorsOpenForACustomerAndCloseLaterAndHeartsHideWhilePaused()
+    {
+        GameManager gm = Play.StartDay(2);
+        Play.Do("next");
+        Animation door = GameObject.Find("Door1").animation;
+        DoorSensor sensor = Play.Script<DoorSensor>("Sensor");
+        Play.Until(() => !Play.Field<bool>(sensor, "doorOpen"), 10);
+        NPCControl boy = Play.Spawn(gm, "boy");
+        Play.Until(() => Play.Field<bool>(sensor, "doorOpen"), 10);
+        Assert.Equal("Door1Open", door.current);
+        Play.Until(() => boy.tag == "NPC", 10);
+        Play.Run(0.5f);
+        Assert.True(boy.heart.guiTexture.enabled);
+        Play.Do("press ButtonPause");
+        Assert.False(boy.heart.guiTexture.enabled);
+        Play.Do("press ButtonResume");
+        Play.Run(0.1f);
+        Assert.True(boy.heart.guiTexture.enabled);
+        Play.Until(() => !Play.Field<bool>(sensor, "doorOpen"), 5);
+        Assert.Equal("Door1Close", door.current);
+    }
 }
