@@ -20,6 +20,9 @@ public static class Build
         return g;
     }
 
+    /// <summary>The root of a screen's NGUI widgets, far from the world, so raycasts into the world never hit them.</summary>
+    public static GameObject UiRoot(string name) => Obj(name, null, 0, 0, 5000);
+
     public static GameObject Hidden(GameObject g) { g.SetActive(false); return g; }
 
     /// <summary>A box that taps and raycasts hit, its top one unit above the object.</summary>

@@ -136,18 +136,20 @@ public static partial class Scenes
         Fill(p);
     }
 
-    /// <summary>Six costume pieces of a kind; each copies Tida's bones by name when it starts.</summary>
+    /// <summary>Six costume pieces of a kind: a hat sits on Tida's head bone, the others copy her bones by name.</summary>
     public static GameObject[] Clothes(string kind) => Enumerable.Range(1, 6).Select(i =>
     {
         GameObject piece = GameObject.CreatePrefab(kind + i);
-        piece.AddComponent<SkinnedMeshRenderer>().bones = new[] { Obj("Hips", piece.transform).transform, Obj("Head", piece.transform).transform };
-        piece.AddComponent<PlayerEquipment>().targetName = "Tida";
+        PlayerEquipment equipment = piece.AddComponent<PlayerEquipment>();
+        equipment.isCopyBones = kind != "Hat";
+        equipment.targetName = equipment.isCopyBones ? "Tida" : "Head";
+        if (equipment.isCopyBones) piece.AddComponent<SkinnedMeshRenderer>().bones = new[] { Obj("Hips", piece.transform).transform, Obj("Head", piece.transform).transform };
         return piece;
     }).ToArray();
 
     static void Hud()
     {
-        Transform ui = Obj("UI_Game_Root").transform;
+        Transform ui = UiRoot("UI_Game_Root").transform;
         GuiGameControl g = ui.gameObject.AddComponent<GuiGameControl>();
         Transform hud = Obj("HUD", ui).transform;
         g.uiPanel = new[] { hud.gameObject, Obj("HUDTop", ui) };

@@ -53,6 +53,10 @@ public static class GameHost
             case "tap": Tap(arg); break;
             case "press": Press(arg); break;
             case "next": Next(); break;
+            case "hold": Hold(arg); break;
+            case "sound": SoundManager.soundOn = arg == "on"; SoundManager.SetSound(); break;
+            case "leave": Engine.SendToAll("OnApplicationPause", true); break;
+            case "return": Engine.SendToAll("OnApplicationPause", false); Engine.Frame(); break;
             case "gui": GUI.Press(arg); Engine.Frame(); break;
             case "back": Input.ReleaseKey(KeyCode.Escape); Engine.Frame(); break;
             case "show": Show(); break;
@@ -82,6 +86,24 @@ public static class GameHost
         }
         Input.PressMouse(Camera.main.WorldToScreenPoint(world));
         Engine.Frame();
+        Input.ReleaseMouse();
+        Engine.Frame();
+    }
+
+    /// <summary>Holds a press on an object for some seconds, moving sideways by dx each frame: "hold NAME SECONDS [DX]".</summary>
+    static void Hold(string arg)
+    {
+        string[] a = arg.Split(' ');
+        GameObject g = GameObject.Find(a[0]);
+        if (g == null) { output.WriteLine("nothing called " + a[0] + " here"); return; }
+        Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
+        Input.PressMouse(p);
+        if (a.Length > 2) Input.DragMouse(p, Number(a[2]));
+        for (int n = (int)Math.Round(Number(a[1]) / Engine.FrameStep); n > 0; n--)
+        {
+            Engine.Frame();
+            if (a.Length > 2) Input.DragMouse(p, Number(a[2]));
+        }
         Input.ReleaseMouse();
         Engine.Frame();
     }

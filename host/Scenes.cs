@@ -15,6 +15,7 @@ public static partial class Scenes
         Engine.RegisterScene("FirstScene", First);
         Engine.RegisterScene("1_Title", Title);
         Engine.RegisterScene("NewMenu", Menu);
+        Engine.RegisterScene("Shop", Shop);
         foreach (string level in Levels) Engine.RegisterScene(level, Day);
     }
 
@@ -42,7 +43,7 @@ public static partial class Scenes
     /// <summary>The title: its own script is not in the sources; its play button goes on to the menu.</summary>
     static void Title()
     {
-        GameObject root = Obj("UI Root");
+        GameObject root = UiRoot("UI Root");
         HostTitle title = root.AddComponent<HostTitle>();
         Button("ButtonStart", root.transform, title, "Play");
         RateThis rate = root.AddComponent<RateThis>();
@@ -52,7 +53,7 @@ public static partial class Scenes
 
     static void Menu()
     {
-        Transform ui = Obj("UI Root").transform;
+        Transform ui = UiRoot("UI Root").transform;
         MenuManager m = Obj("MenuManager", ui).AddComponent<MenuManager>();
         m.moneyLabel = Label<UILabel>("Money", ui);
         m.heartLabel = Label<UILabel>("Hearts", ui);
@@ -88,9 +89,9 @@ public static partial class Scenes
         m.dialogPanel = Hidden(Obj("DialogPanel", ui));
         m.dialogText = Label<UILabel>("DialogText", m.dialogPanel.transform);
         m.dialogButton = Button("ButtonDialogOK", m.dialogPanel.transform, m, "ClickButton");
-        m.cheerPopUpMenu = new[] { "CheerPopUp", "LoginPopUp", "ShopPopUp", "RatePopUp" }.Select(n => Hidden(Obj(n, ui))).ToArray();
+        m.cheerPopUpMenu = new[] { "CheerPopUp", "LoginPopUp", "ShopPopUp", "RatePopUp" }.Select(n => PopUp(n, ui)).ToArray();
         m.moreWeek = Label<UILabel>("MoreWeek", ui);
-        m.askLabel = Label<UILabel>("AskLabel", Hidden(Obj("AskPanel", ui)).transform);
+        m.askLabel = Tutorial(ui, TutorialMode.Menu);
         Curtains(ui, out m.leftCurtain, out m.rightCurtain, out m.screenFilter, out m.loadingImg);
         m.sfx = ui.gameObject.AddComponent<AudioSource>();
         Fill(m);

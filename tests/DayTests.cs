@@ -149,7 +149,7 @@ public class DayTests
             Profile p = data.player.profile[0];
             p.Serve = 3; p.Solve = 2; p.Money = 5; p.Speed = 2;
             data.shopProfile.myHappy = 130;
-            data.shopProfile.equipments.Single(e => e.id == "Hat2").Status = 1;
+            data.shopProfile.equipments.Single(e => e.id == "Body2").Status = 1;
             foreach (StoreAccessories item in data.shopProfile.storeAccessories.Where(a => a.id == "scanner" || a.id == "toy" || a.id == "computer"))
                 item.HasItem = 1;
         });
@@ -163,8 +163,9 @@ public class DayTests
         Assert.Equal(2f, GameObject.Find("Cashier").animation["Cashier"].speed);
         Assert.Equal(0.2f, gm.bonusMoneyEffect, 3);
         Play.Run(0.1f);
-        SkinnedMeshRenderer hat = GameObject.Find("Hat2(Clone)").GetComponent<SkinnedMeshRenderer>();
-        Assert.Same(GameObject.Find("Tida").transform.FindChild("Hips"), hat.bones[0]);
+        SkinnedMeshRenderer body = GameObject.Find("Body2(Clone)").GetComponent<SkinnedMeshRenderer>();
+        Assert.Same(GameObject.Find("Tida").transform.FindChild("Hips"), body.bones[0]);
+        Assert.Same(tida.tidaTex[0], tida.tidaMat.mainTexture);
 
         Play.Do("next");
         NPCControl boy = Play.Spawn(gm, "boy");

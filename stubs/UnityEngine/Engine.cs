@@ -89,6 +89,12 @@ namespace UnityEngine
             for (int n = (int)Math.Round(seconds / FrameStep); n > 0; n--) Frame();
         }
 
+        /// <summary>Sends a message to every script in the scene, as the engine does for OnApplicationPause.</summary>
+        public static void SendToAll(string message, object arg)
+        {
+            foreach (MonoBehaviour b in Behaviours()) Send(b, message, arg);
+        }
+
         static bool Live(MonoBehaviour b) => !b.destroyed && b.enabledSelf && b.gameObject.activeInHierarchy;
 
         static bool InScene(GameObject g) => !g.destroyed && !g.transform.root.gameObject.isPrefab;
