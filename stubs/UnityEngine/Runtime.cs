@@ -44,8 +44,9 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
         public static float GetAxis(string axis) => axis == "Mouse X" ? dragX : 0f;
 
-        public static void PressMouse(Vector3 position) { mousePosition = position; down = held = true; }
-        public static void DragMouse(Vector3 position, float deltaX) { mousePosition = position; held = true; dragX = deltaX; }
+        // As in the engine, the mouse position has no depth.
+        public static void PressMouse(Vector3 position) { mousePosition = new Vector3(position.x, position.y, 0); down = held = true; }
+        public static void DragMouse(Vector3 position, float deltaX) { mousePosition = new Vector3(position.x, position.y, 0); held = true; dragX = deltaX; }
         public static void ReleaseMouse() { held = false; up = true; }
         public static void ReleaseKey(KeyCode key) => keysUp.Add(key);
         internal static void EndFrame() { down = up = false; dragX = 0; keysUp.Clear(); }
