@@ -27,6 +27,12 @@ public static class GameHost
         TutorialManager.isShowTutorial = false;
         Application.OpenedUrls.Clear();
         AdManager.Calls.Clear();
+        FacebookAndroid.SetUp(null, null);
+        FacebookManager.sessionOpenedEvent = FacebookManager.reauthorizationSucceededEvent = null;
+        FacebookManager.loginFailedEvent = FacebookManager.reauthorizationFailedEvent = FacebookManager.dialogFailedEvent = null;
+        FacebookManager.dialogCompletedWithUrlEvent = null;
+        Prime31.Facebook.instance.Posts.Clear();
+        GameServer.Start();
         Scenes.Register();
         Engine.LoadScene("FirstScene");
     }
@@ -65,7 +71,7 @@ public static class GameHost
             case "online": Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; break;
             case "save": if (prefsPath != null) PlayerPrefs.SaveFile(prefsPath); break;
             case "quit": Do("save"); return false;
-            default: output.WriteLine("unknown command: " + words[0]); break;
+            default: if (!HostSocial.Do(words[0], arg, output)) output.WriteLine("unknown command: " + words[0]); break;
         }
         return true;
     }
@@ -146,7 +152,7 @@ public static class GameHost
         foreach (UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>())
         {
             Vector3 p = label.transform.position;
-            if (label.text.Length > 0 && Math.Abs(p.x) < 800 && Math.Abs(p.y) < 800) output.WriteLine($"  {label.name}: {label.text}");
+            if (label.text.Length > 0 && Math.Abs(p.x) < 800 && Math.Abs(p.y) < 800) output.WriteLine($"  {label.name}: {label.text.Replace("\n", " / ")}");
         }
         foreach (string shown in GUI.Shown) output.WriteLine("  gui " + shown);
     }

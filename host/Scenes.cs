@@ -16,6 +16,9 @@ public static partial class Scenes
         Engine.RegisterScene("1_Title", Title);
         Engine.RegisterScene("NewMenu", Menu);
         Engine.RegisterScene("Shop", Shop);
+        Engine.RegisterScene("Leaderboard", Leaderboard);
+        Engine.RegisterScene("Inbox", InboxScene);
+        Engine.RegisterScene("InviteFriends", Invite);
         foreach (string level in Levels) Engine.RegisterScene(level, Day);
     }
 

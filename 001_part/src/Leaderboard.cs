@@ -55,7 +55,7 @@ public class Leaderboard : MonoBehaviour
 					{
 						FacebookUtil facebookUtil = (FacebookUtil)GameObject.Find("FacebookListener").GetComponent(typeof(FacebookUtil));
 						ids.Add ("0"+facebookUtil.meId);
-						names.Add ("Alex");
+						names.Add (facebookUtil.meName);
 						scores.Add ("");
 					}
 				}
