@@ -153,4 +153,36 @@ public class ShopTests
         if (ability != null) Assert.Equal(ability, Play.Script<UISprite>("Ability").spriteName);
         if (ability != null) Assert.Equal((130f / 220 - 1) * 400, Play.Script<UIPanel>("ExpBar").clipRange.x, 1);
     }
+
+    [Fact]
+    public void TheShopTutorialGrantsJewelsOnceAndWalksItsStepsOnTaps()
+    {
+        OpenShop(data => data.player.profile[0].TutorialShop = 0);
+        Assert.Equal(3, Play.Data.shopProfile.myJewel);
+        Assert.Equal(TextManager.GetText("GetJewelFromTutorialShop"), Play.Label("DialogText"));
+        Assert.True(TutorialManager.isShowTutorial);
+        Play.Do("back");
+        Play.Run(3);
+        Assert.Equal("Shop", Application.loadedLevelName);
+        Play.Do("press ButtonDialogOK");
+        Play.Do("press ButtonNextTutorial");
+        Assert.True(Shown("PanelSpecial"));
+        Play.Do("press ButtonNextTutorial");
+        Assert.Equal("BTNAc", ((UISprite)GameObject.Find("Special1").transform.FindChild("BG").GetComponent(typeof(UISprite))).spriteName);
+        Play.Do("press ButtonNextTutorial");
+        Assert.True(Shown("PanelConfirmBuy"));
+        Assert.Equal(TextManager.GetText("TutorialShop4"), Play.Label("TutorialText"));
+        Play.Do("press ButtonNextTutorial");
+        Assert.Equal((0, 1), (Play.Data.shopProfile.myJewel, Play.Data.shopProfile.specialItem[0].HasItem));
+        Assert.False(TutorialManager.isShowTutorial);
+        Assert.Contains("TutorialShop=\"1\"", PlayerPrefs.GetString("PlayerProfile"));
+        Play.Do("back");
+        Play.Until(() => Application.loadedLevelName == "NewMenu", 3);
+        Play.Run(2);
+        Play.Do("press ButtonShop");
+        Play.Until(() => Application.loadedLevelName == "Shop", 5);
+        Play.Run(2);
+        Assert.Equal(0, Play.Data.shopProfile.myJewel);
+        Assert.NotNull(GameObject.Find("JewelPopUp"));
+    }
 }
