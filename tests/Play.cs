@@ -87,11 +87,14 @@ public static class Play
 /// <summary>An attentive player: answers dialogs, then serves whoever waits, as the commands a person would type.</summary>
 public static class Bot
 {
+    static void Do(string c) => Play.Do(c);
+    static void Run(float s) => Play.Run(s);
+
     public static void Serve(float seconds, bool shelves = true)
     {
         for (float t = 0; t < seconds; t += 0.5f)
         {
-            if (Play.DialogOpen) Play.Do("next");
+            if (Play.DialogOpen) Do("next");
             GameObject tidaObject = GameObject.Find("Tida");
             if (tidaObject != null && Idle((PlayerControl)tidaObject.GetComponent(typeof(PlayerControl))))
             {
@@ -99,12 +102,12 @@ public static class Bot
                 NPCControl[] customers = Play.Customers;
                 int asking = System.Array.FindIndex(customers, c => (c.npcState == NPCControl.StateBehaviour.AskBook && !c.clearAskBook && c.readingPoint != null && c.readingPoint.collider.enabled)
                     || Disturbing.Contains(c.npcState) || (c.npcState == NPCControl.StateBehaviour.Playing && c.isPlaying));
-                if (shelves && asking >= 0) Play.Do("tap #" + (asking + 1));
-                else if (gm.queueDeliver.Count > 0) Play.Do("tap DeliveryPoint");
-                else if (gm.queueAsking.Count > 0 && !Play.Field<string>(tidaObject.GetComponent(typeof(PlayerControl)), "playerState").Contains("askinfo")) Play.Do("tap AskInfo");
-                else if (gm.queueBuying.Count > 0 && !Play.Field<string>(tidaObject.GetComponent(typeof(PlayerControl)), "playerState").Contains("counter")) Play.Do("tap Counter");
+                if (shelves && asking >= 0) Do("tap #" + (asking + 1));
+                else if (gm.queueDeliver.Count > 0) Do("tap DeliveryPoint");
+                else if (gm.queueAsking.Count > 0 && !Play.Field<string>(tidaObject.GetComponent(typeof(PlayerControl)), "playerState").Contains("askinfo")) Do("tap AskInfo");
+                else if (gm.queueBuying.Count > 0 && !Play.Field<string>(tidaObject.GetComponent(typeof(PlayerControl)), "playerState").Contains("counter")) Do("tap Counter");
             }
-            Play.Run(0.5f);
+            Run(0.5f);
         }
     }
 

@@ -26,13 +26,13 @@ public class ShopTests
         OpenShop();
         Play.Do("press Hat1");
         Assert.Equal(TextManager.GetText("Hat1"), Play.Label("ItemDetail"));
-        Assert.Equal(("300", "1"), (Play.Label("PriceMoney"), Play.Label("PriceJewel")));
+        Assert.Equal(("100", "1"), (Play.Label("PriceMoney"), Play.Label("PriceJewel")));
         Assert.Equal("1(+1)", Play.Label("StatSpeed"));
         Assert.Same(GameObject.Find("Head").transform, GameObject.Find("Hat1(Clone)").transform.parent);
         Play.Do("press ButtonBuyByMoney");
         Assert.True(Shown("PanelConfirmBuy"));
         Play.Do("press ButtonConfirmBuy");
-        Assert.Equal(200, Play.Data.shopProfile.myMoney);
+        Assert.Equal(400, Play.Data.shopProfile.myMoney);
         Assert.True(GameObject.Find("Hat1").transform.FindChild("BuyTag").gameObject.active);
         Assert.True(Shown("PanelEquip"));
         Play.Do("press Sprite (Equip)");
@@ -42,11 +42,11 @@ public class ShopTests
         Play.Do("press Sprite (Equip)");
         Assert.Equal((0, 1), (Play.Data.shopProfile.equipments.Single(e => e.id == "Hat1").Status, Play.Data.player.profile[0].Speed));
 
-        Play.Do("press Hat4");
+        Play.Do("press Hat6");
         Play.Do("press ButtonBuyByMoney");
         Assert.True(Shown("PanelInAppPurchase"));
         Assert.False(Shown("PanelConfirmBuy"));
-        Assert.Equal(200, Play.Data.shopProfile.myMoney);
+        Assert.Equal(400, Play.Data.shopProfile.myMoney);
     }
 
     [Fact]
@@ -86,10 +86,10 @@ public class ShopTests
         OpenShop(data => { data.shopProfile.myMoney = 2000; data.shopProfile.myJewel = 10; });
         Play.Do("press ButtonInStore");
         Play.Do("press InStore1");
-        Assert.Equal(("1500", "5"), (Play.Label("PriceMoney"), Play.Label("PriceJewel")));
+        Assert.Equal(("500", "5"), (Play.Label("PriceMoney"), Play.Label("PriceJewel")));
         Play.Do("press ButtonBuyByMoney");
         Play.Do("press ButtonConfirmBuy");
-        Assert.Equal(500, Play.Data.shopProfile.myMoney);
+        Assert.Equal(1500, Play.Data.shopProfile.myMoney);
         Assert.True(GameObject.Find("InStore1").transform.FindChild("BuyTag").gameObject.active);
         Assert.Empty(Engine.Errors);
         Assert.True(AchievementUnlocked("firstitem"));
