@@ -20,6 +20,16 @@ public static class Build
         return g;
     }
 
+    /// <summary>The main camera, looking straight down on the world from above.</summary>
+    public static Camera TopCamera(string name, float size)
+    {
+        Transform cam = Obj(name, null, 0, 20, 0, "MainCamera").transform;
+        cam.rotation = Quaternion.Euler(90, 0, 0);
+        Camera camera = cam.gameObject.AddComponent<Camera>();
+        camera.orthographicSize = size;
+        return camera;
+    }
+
     /// <summary>The root of a screen's NGUI widgets, far from the world, so raycasts into the world never hit them.</summary>
     public static GameObject UiRoot(string name) => Obj(name, null, 0, 0, 5000);
 

@@ -8,9 +8,7 @@ public static partial class Scenes
 {
     static void Day()
     {
-        Transform cam = Obj("Main Camera", null, 0, 20, 0, "MainCamera").transform;
-        cam.rotation = Quaternion.Euler(90, 0, 0);
-        cam.gameObject.AddComponent<Camera>().orthographicSize = 12;
+        TopCamera("Main Camera", 12);
         GameObject floor = Obj("Floor", tag: "Floor");
         BoxCollider box = Box(floor, 40, 40);
         box.center = new Vector3(0, -0.5f, 0);

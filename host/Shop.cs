@@ -7,9 +7,7 @@ public static partial class Scenes
 {
     static void Shop()
     {
-        Transform cam = Obj("Camera", null, 0, 20, 0, "MainCamera").transform;
-        cam.rotation = Quaternion.Euler(90, 0, 0);
-        cam.gameObject.AddComponent<Camera>();
+        TopCamera("Camera", 5);
         Transform ui = UiRoot("UI Root").transform;
         ShopManager s = Obj("ShopManager", ui).AddComponent<ShopManager>();
         s.tida = Animated("Tida", null, 0, 0, 0);

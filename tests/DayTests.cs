@@ -167,13 +167,16 @@ public class DayTests
         Assert.Same(GameObject.Find("Tida").transform.FindChild("Hips"), body.bones[0]);
         Assert.Same(tida.tidaTex[0], tida.tidaMat.mainTexture);
 
-        Play.Do("next");
+        for (int i = 0; i < 10; i++) { Play.Do("next"); Play.Run(0.5f); }
         NPCControl boy = Play.Spawn(gm, "boy");
         Play.Run(0.1f);
         Play.SetField(boy, "clearMinMoney", 100);
         Play.SetField(boy, "clearMaxMoney", 100);
         boy.AddPointAndMoney();
         Assert.Equal(120, gm.totalMoney);
+        Assert.Equal("+120", GameObject.Find("MoneyText(Clone)").GetComponent<TextMesh>().text);
+        Play.Run(2.1f);
+        Assert.Null(GameObject.Find("MoneyText(Clone)"));
     }
 
     [Fact]
@@ -190,6 +193,8 @@ public class DayTests
         Play.Until(() => boy.tag == "NPC", 10);
         Play.Run(0.5f);
         Assert.True(boy.heart.guiTexture.enabled);
+        Vector3 above = Camera.main.WorldToScreenPoint(boy.transform.position + new Vector3(0, 0.5f, 0));
+        Assert.Equal((above.x, above.y), (boy.heart.guiTexture.pixelInset.x, boy.heart.guiTexture.pixelInset.y));
         Play.Do("press ButtonPause");
         Assert.False(boy.heart.guiTexture.enabled);
         Play.Do("press ButtonResume");

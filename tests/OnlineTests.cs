@@ -19,6 +19,15 @@ public class OnlineTests
         return menu;
     }
 
+    static GameManager PlayDayOne()
+    {
+        Play.Do("press Level 1-1");
+        Play.Do("press ButtonPlay");
+        Play.Until(() => GameObject.Find("GameManager") != null, 5);
+        Play.Run(0.1f);
+        return Play.Script<GameManager>("GameManager");
+    }
+
     static void ToScene(string button, string scene)
     {
         Play.Do("press " + button);
@@ -31,11 +40,7 @@ public class OnlineTests
     {
         LoggedIn();
         Play.Data.levelProfile.levelList[0].Score = 100;
-        Play.Do("press Level 1-1");
-        Play.Do("press ButtonPlay");
-        Play.Until(() => GameObject.Find("GameManager") != null, 5);
-        Play.Run(0.1f);
-        GameManager gm = Play.Script<GameManager>("GameManager");
+        GameManager gm = PlayDayOne();
         (gm.totalHappy, gm.totalMoney, gm.totalScore) = (30, 500, 150);
         gm.SaveLevelProfile();
         Play.Run(0.2f);
@@ -148,11 +153,7 @@ public class OnlineTests
     public void AchievementsAreReportedOnceAndANewOneIsPosted()
     {
         LoggedIn();
-        Play.Do("press Level 1-1");
-        Play.Do("press ButtonPlay");
-        Play.Until(() => GameObject.Find("GameManager") != null, 5);
-        Play.Run(0.1f);
-        GameManager gm = Play.Script<GameManager>("GameManager");
+        GameManager gm = PlayDayOne();
         (gm.totalHappy, gm.totalMoney, gm.totalScore) = (30, 500, 300);
         gm.SaveLevelProfile();
         gm.SaveLevelProfile();
