@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The game's texts by key, from Resources/Text.xml. A dialog's line count is stored under its id
-/// plus "0" and its lines under its id plus "1" to "N".
+/// plus "0" and its lines under its id plus "1" to "N". A key not in the table reads as itself.
 /// </summary>
 public class TextManager
 {

@@ -70,7 +70,7 @@ namespace UnityEngine
             Time.Advance(FrameStep);
             foreach (Action a in later.ToList()) { later.Remove(a); Guard(null, a); }
             foreach (MonoBehaviour b in Behaviours().Where(b => !b.started).ToList())
-                if (!b.destroyed && b.gameObject.activeInHierarchy) { b.started = true; Call(b, "Start"); }
+                if (Live(b)) { b.started = true; Call(b, "Start"); }
             foreach (MonoBehaviour b in Behaviours().Where(b => b.started).ToList()) if (Live(b)) Call(b, "Update");
             Coroutine.RunAll();
             foreach (MonoBehaviour b in Behaviours().Where(b => b.started).ToList()) if (Live(b)) Call(b, "LateUpdate");
