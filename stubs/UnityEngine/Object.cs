@@ -99,14 +99,12 @@ namespace UnityEngine
         public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
         public Component GetComponentInChildren(Type type) =>
             transform.SelfAndDescendants().Select(t => t.gameObject.GetComponent(type)).FirstOrDefault(c => c != null);
-        public Component[] GetComponents(Type type) => components.Where(type.IsInstanceOfType).ToArray();
 
         public Animation animation => GetComponent<Animation>();
         public AudioSource audio => GetComponent<AudioSource>();
         public Camera camera => GetComponent<Camera>();
         public Collider collider => GetComponent<Collider>();
         public GUITexture guiTexture => GetComponent<GUITexture>();
-        public Renderer renderer => GetComponent<Renderer>();
 
         /// <summary>Calls the method on every script of the object; a coroutine method is started.</summary>
         public void SendMessage(string methodName, object value = null)
@@ -145,7 +143,6 @@ namespace UnityEngine
         public Camera camera => gameObject.camera;
         public Collider collider => gameObject.collider;
         public GUITexture guiTexture => gameObject.guiTexture;
-        public Renderer renderer => gameObject.renderer;
     }
 
     public class Behaviour : Component

@@ -1,12 +1,11 @@
 // Stand-in for the engine's (UnityEngine) Transform: local and world position, rotation and scale
 // in a parent hierarchy, and child look-up by name or path.
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentT;
@@ -37,7 +36,6 @@ namespace UnityEngine
         public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         internal Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
 
@@ -76,7 +74,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform Find(string path) => FindChild(path);
 
         internal IEnumerable<Transform> SelfAndDescendants()
         {
