@@ -18,6 +18,27 @@ public class DayTests
     }
 
     [Fact]
+    public void AWalkStoppedAndSentElsewhereArrivesThereAndEnds()
+    {
+        Engine.Reset();
+        GameObject walker = new GameObject("Walker");
+        CharacterBehaviour mover = walker.AddComponent<CharacterBehaviour>();
+        mover.charSetting = new CharacterSetting { Speed = 4 };
+        mover.charStatus = new CharacterStatus();
+        GameObject first = new GameObject("First"), second = new GameObject("Second");
+        first.transform.position = new Vector3(0, 0, 5);
+        second.transform.position = new Vector3(0, 0, -5);
+        Play.Run(0.1f);
+        mover.StartCoroutine(mover.CharacterMoveTo(first, walker, Vector3.zero, true));
+        Play.Run(0.5f);
+        mover.StartCoroutine(mover.StopCharacterMoveTo());
+        mover.StartCoroutine(mover.CharacterMoveTo(second, walker, Vector3.zero, true));
+        Play.Run(4);
+        Assert.Equal(second.transform.position, walker.transform.position);
+        Assert.False(mover.charStatus.nowWalk);
+    }
+
+    [Fact]
     public void AnUnservedCustomerLosesMoodAndLeavesUnhappy()
     {
         GameManager gm = Play.StartDay(2);

@@ -24,13 +24,14 @@ public class CharacterBehaviour : MonoBehaviour {
 	/// <summary>
 	/// Walks the corner list backwards, from the last index down to 0, moving the transform
 	/// directly rather than through the agent. It runs until nowWalk goes false, either on reaching
-	/// corners[0] or when StopCharacterMoveTo clears it.
+	/// corners[0] or when StopCharacterMoveTo clears it, or until a newer walk starts.
 	/// </summary>
 	public IEnumerator CharacterMoveTo(GameObject TargetObject, GameObject Character, Vector3 rayHitPoint, bool thisIsObject) {
 
 		bool 		obj = true;
 
 		charStatus.nowWalk = true;
+		int walk = ++charStatus.walkNumber;
 		
 		NavMeshPath nowPath = new NavMeshPath();
 
@@ -55,7 +56,7 @@ public class CharacterBehaviour : MonoBehaviour {
 			getAngle = this.SetAngle(nowPath.corners[point], Character);			
 		}
 		
-		while (charStatus.nowWalk) {
+		while (charStatus.nowWalk && walk == charStatus.walkNumber) {
 			if	(point >= 0){
 				Character.transform.position = Vector3.MoveTowards(Character.transform.position, nowPath.corners[point], Time.deltaTime * charSetting.Speed);
 				Character.transform.rotation = Quaternion.Slerp(Character.transform.rotation, getAngle, Time.deltaTime * 10.0f * charSetting.RotateSpeed);
@@ -118,6 +119,7 @@ public class CharacterBehaviour : MonoBehaviour {
 [System.Serializable]	
 public class CharacterStatus {
 	public bool nowWalk;	
+	public int walkNumber;
 }
 
 [System.Serializable]
