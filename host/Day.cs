@@ -97,6 +97,7 @@ public static partial class Scenes
         c.emo = emo.AddComponent<NPCEmotion>();
         c.emo.npc = p.transform;
         c.emo.balloon = Obj("Balloon", p.transform).AddComponent<GUITexture>();
+        c.emo.tex = new Texture[6]; // the scene's array: six emotions
         Fill(c.emo);
         c.moneyText = GameObject.CreatePrefab("MoneyText");
         c.moneyText.AddComponent<TextMesh>();

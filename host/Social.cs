@@ -106,11 +106,12 @@ public class HostSocial : MonoBehaviour
                     output.WriteLine("leaderboard: " + string.Join("; ", board.names.Select((n, i) => n + " " + board.scores[i])))));
                 break;
             case "gifts" when inbox != null:
+                inbox.names.Clear(); inbox.giftIds.Clear(); inbox.ids.Clear(); // a new inbox screen starts empty
                 inbox.StartCoroutine(inbox.ShowInbox(facebook.meId, new Callable(_ =>
                     output.WriteLine("gifts: " + string.Join("; ", inbox.names.Select((n, i) => i + " " + n + " (" + inbox.giftIds[i] + " from " + inbox.ids[i] + ")"))))));
                 break;
             case "accept" when inbox != null:
-                int index = int.Parse(a[0]);
+                if (!int.TryParse(a.FirstOrDefault(), out int index) || index < 0 || index >= inbox.giftIds.Count) { output.WriteLine("no gift " + arg + " here"); break; }
                 inbox.StartCoroutine(inbox.AcceptGift(index, inbox.giftIds[index], new Callable(r => output.WriteLine("accept gift " + r[1] + ": " + ((bool)r[0] ? "done" : "failed")))));
                 break;
             case "server" when a[0] == "score": GameServer.AddScore(a[1], a[2].Replace('_', ' '), int.Parse(a[3])); break;

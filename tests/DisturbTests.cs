@@ -67,4 +67,21 @@ public class DisturbTests
         Play.Until(() => santa.npcState == NPCControl.StateBehaviour.WalkOut, 30);
         Assert.False(gm.xmasMoneyBonus || gm.xmasHappyBonus);
     }
+
+    [Fact]
+    public void OnlyTheTutorialSantaShowsHisPointerAtHisSpotUntilHeMovesOn()
+    {
+        GameManager gm = Play.StartDay(2);
+        Play.Do("next");
+        NPCControl tutorial = Play.Spawn(gm, "santaheart1");
+        NPCControl other = Play.Spawn(gm, "santamoney");
+        Play.Until(() => Play.DialogOpen, 20);
+        Play.Do("next");
+        Play.Until(() => tutorial.npcState == NPCControl.StateBehaviour.XmasTime, 30);
+        Assert.True(tutorial.pointer.active);
+        Play.Until(() => other.npcState == NPCControl.StateBehaviour.XmasTime, 30);
+        Assert.False(other.pointer.active);
+        Play.Until(() => Play.Field<bool>(tutorial, "isWalking"), 30);
+        Assert.False(tutorial.pointer.active);
+    }
 }

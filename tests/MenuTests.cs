@@ -30,9 +30,9 @@ public class MenuTests
     }
 
     [Theory]
-    [InlineData("Level 2-5", "Level2", 1f)]
-    [InlineData("Level 3-1", "Level3", 1f)]
-    [InlineData("Level 4-1", "Level4", 1f)]
+    [InlineData("Level 2-1", "Level2", 1f)]
+    [InlineData("Level 2-5", "Level3", 1f)]
+    [InlineData("Level 3-2", "Level4", 1f)]
     [InlineData("Level 6-1", "Level4", 2f)]
     public void EachWeekPlaysInItsSceneAtItsSpeed(string button, string scene, float timeScale)
     {

@@ -542,15 +542,20 @@ public virtual void LoadScene ()
         GameManager.gameTimeScale = 1;
         Application.LoadLevel("Level1");
     }
-    if (this.levelIndex >= 6 && this.levelIndex <= 10)
+    if (this.levelIndex >= 6 && this.levelIndex <= 9)
     {
         GameManager.gameTimeScale = 1;
         Application.LoadLevel("Level2");
     }
-    if (this.levelIndex >= 11 && this.levelIndex <= 15)
+    if (this.levelIndex >= 10 && this.levelIndex <= 11)
     {
         GameManager.gameTimeScale = 1;
         Application.LoadLevel("Level3");
+    }
+    if (this.levelIndex >= 12 && this.levelIndex <= 15)
+    {
+        GameManager.gameTimeScale = 1;
+        Application.LoadLevel("Level4");
     }
     if (this.levelIndex >= 16 && this.levelIndex <= 20)
     {

@@ -960,7 +960,7 @@ public class NPCControl : MonoBehaviour {
 								}
 								yield return StartCoroutine(characterMoving.StopCharacterMoveTo());
 								yield return StartCoroutine(characterMoving.CharacterMoveTo(xmasPoint, this.gameObject, Vector3.zero, true));
-								SetPointer("santa_tutorial", true);
+								SetPointer(npcName.EndsWith("_tutorial") ? npcName : "", true);
 								npcState = StateBehaviour.XmasTime;
 							}
 						}
@@ -1325,7 +1325,7 @@ public class NPCControl : MonoBehaviour {
 						}
 						else{
 							if(!isWalking){
-								SetPointer("santa_tutorial", false);
+								SetPointer(npcName.EndsWith("_tutorial") ? npcName : "", false);
 								isWalking = true;
 								isHappy = false;
 								npcChar.PlayWalk();

@@ -5,7 +5,7 @@ using System.Collections;
 public class NPCEmotion : MonoBehaviour
 {
 	public	Transform               npc;
-	public	Texture[]		        tex = new Texture[6];
+	public	Texture[]		        tex = new Texture[5];
 	public	Texture			        disturbEmo;
 	public	Texture			        sorryEmo;
 	public	Texture			        badMood;
