@@ -53,6 +53,24 @@ public class DayTests
     }
 
     [Fact]
+    public void ACustomerWhoGivesUpAskingAtAShelfGivesItsSpotBackOnce()
+    {
+        GameManager gm = Play.StartDay(2);
+        Play.Do("next");
+        NPCControl boy = Play.Spawn(gm, "boy");
+        Play.Run(0.1f);
+        boy.npcState = NPCControl.StateBehaviour.BookShelf;
+        Play.Until(() => boy.readingPoint != null && boy.readingPoint.collider.enabled, 20);
+        GameObject spot = boy.readingPoint;
+        boy.StartCoroutine(boy.CallPlayer());
+        Play.Until(() => boy.npcState == NPCControl.StateBehaviour.AskBook, 5);
+        Play.SetField(boy, "characterMood", 0f);
+        Play.Run(0.5f);
+        Assert.Equal(NPCControl.StateBehaviour.WalkOut, boy.npcState);
+        Assert.Single(gm.shelfStandPoint, spot);
+    }
+
+    [Fact]
     public void TheFifthCustomerInTheInfoQueueWaitsInTheFifthSlot()
     {
         GameManager gm = Play.StartDay(2);
@@ -136,8 +154,11 @@ public class DayTests
                 if (!seen.Contains(gui.dialogID)) seen.Add(gui.dialogID);
                 Assert.Equal(0f, Time.timeScale);
                 Vector3 boy = Play.Customers[0].transform.position;
+                Material portrait = gui.characterImg.material;
                 Play.Run(1);
                 Assert.Equal(boy, Play.Customers[0].transform.position);
+                Assert.Same(portrait, gui.characterImg.material);
+                Assert.Equal(Play.Data.dialogConfig.dialog.Single(d => d.id == gui.dialogID + (gui.countingDialog + 1)).NPC, portrait.mainTexture.name);
                 string line = Play.Label("DialogText");
                 Play.Do("press ButtonNextDialog");
                 Assert.True(!Play.DialogOpen || line != Play.Label("DialogText"));

@@ -777,7 +777,8 @@ public class GuiGameControl : MonoBehaviour
 
 	/// <summary>
 	/// The first dialog entry with a matching id sets the portrait. An unknown NPC gets a material
-	/// with no texture, and a new material is made on each call.
+	/// with no texture. A new material is made only when the portrait's NPC changes, since Update
+	/// calls this every frame while a line shows.
 	/// </summary>
 	public virtual void SetCharacterPicture(string id)
 	{
@@ -785,6 +786,7 @@ public class GuiGameControl : MonoBehaviour
 		{
 			if (item.id == id)
 			{
+				if (characterID == item.NPC) break;
 				Material material = new Material(Shader.Find("Unlit/Transparent"));
 				characterID = item.NPC;
 				Debug.Log(item.NPC);

@@ -309,15 +309,15 @@ public class NPCControl : MonoBehaviour {
 							shelfStandPoint.RemoveNPC();
 						}
 						if(npcState == StateBehaviour.BuyBook) StartCoroutine(LeaveBuyingQueue());
-						// Waits one frame so the queue-leaving coroutines started above can read
-						// this NPC's queue index before the state changes to WalkOut.
+						// WalkOut is set before the one-frame wait, so the next frame's coroutine
+						// does not leave the queue or give back the shelf a second time.
+						npcState = StateBehaviour.WalkOut;
 						yield return null;
 						character.localEulerAngles = new Vector3(character.localEulerAngles.x, originEuler, character.localEulerAngles.z);
 						if(!reverseNeck)
 							neck.localEulerAngles = new Vector3(neck.localEulerAngles.x, 0, neck.localEulerAngles.z);
 						else
 							neck.localEulerAngles = new Vector3(0, neck.localEulerAngles.y, neck.localEulerAngles.z);
-						npcState = StateBehaviour.WalkOut;
 						SoundManager.PlaySound(source, dontBuySound, false);
 						AddPointAndMoney();
 					}
