@@ -133,6 +133,7 @@ public class ShopTests
         Play.Do("press Product02");
         Play.Run(0.1f);
         Assert.Equal(3, Play.Data.shopProfile.myJewel);
+        Assert.Contains("<myJewel>3</myJewel>", PlayerPrefs.GetString("ShopProfile"));
         Assert.Equal("3", Play.Label("Credits"));
         Assert.Equal(TextManager.GetText("PurchaseSuccess"), Play.Label("DialogText"));
         Play.Do("press ButtonInAppPurchase");

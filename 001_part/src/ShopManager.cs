@@ -1684,6 +1684,7 @@ public class ShopManager : MonoBehaviour
         {
             PurchaseManager.SpendPoint(pts);
             this.shopProfile.myJewel = (this.shopProfile.myJewel + jewel);
+            this.dataManager.SaveData();
             this.creditPoint -= pts;
             this.isShowDialog = true;
         }
