@@ -45,7 +45,7 @@ public class OnlineTests
         gm.SaveLevelProfile();
         Play.Run(0.2f);
         Assert.Contains("leaderboard: Ann Lee 900; Tida Fan 150", Play.Do("scores 10"));
-        Assert.Contains("leaderboard: Ann Lee 900; Tida Fan ", Play.Do("friendscores 10"));
+        Assert.Contains("leaderboard: Ann Lee 900; Tida Fan 150", Play.Do("friendscores 10"));
         Assert.Contains("leaderboard: Ann Lee 900\n", Play.Do("scores 1").Replace("\r", ""));
 
         Play.Do("offline");

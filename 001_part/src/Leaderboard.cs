@@ -54,9 +54,13 @@ public class Leaderboard : MonoBehaviour
 					if(friends != null)
 					{
 						FacebookUtil facebookUtil = (FacebookUtil)GameObject.Find("FacebookListener").GetComponent(typeof(FacebookUtil));
+						DataManager dataManager = (DataManager)GameObject.Find("DatabaseListener").GetComponent(typeof(DataManager));
+						// The player's own result is the total of the day scores, as GameManager submits it.
+						int myScore = 0;
+						foreach (Level level in dataManager.levelProfile.levelList) myScore += level.Score;
 						ids.Add ("0"+facebookUtil.meId);
 						names.Add (facebookUtil.meName);
-						scores.Add ("");
+						scores.Add (myScore.ToString());
 					}
 				}
 				_callback();
