@@ -44,18 +44,19 @@ public class CharacterBehaviour : MonoBehaviour {
 			// The destination is passed as the path source, so corners run from the click back to
 			// the character and are consumed from the end.
 			nowPath = this.CalculatePath(rayHitPoint, Character.transform.position);
-			// An empty path gives point = -1, and indexing corners then throws.
 			point = nowPath.corners.Length - 1;
-			getAngle = this.SetAngle(nowPath.corners[point], Character);
+			if (point >= 0) getAngle = this.SetAngle(nowPath.corners[point], Character);
 		}
 		
 		if (thisIsObject == obj) {
 			nowPath.ClearCorners();	
 			nowPath = this.CalculatePath(TargetObject.transform.position, Character.transform.position);
 			point = nowPath.corners.Length - 1;
-			getAngle = this.SetAngle(nowPath.corners[point], Character);			
+			if (point >= 0) getAngle = this.SetAngle(nowPath.corners[point], Character);			
 		}
 		
+		// An unreachable point gives an empty path: the character stays where it is.
+		if (point < 0) { charStatus.nowWalk = false; this.playerWalk = false; yield break; }
 		while (charStatus.nowWalk && walk == charStatus.walkNumber) {
 			if	(point >= 0){
 				Character.transform.position = Vector3.MoveTowards(Character.transform.position, nowPath.corners[point], Time.deltaTime * charSetting.Speed);

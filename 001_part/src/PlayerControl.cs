@@ -388,8 +388,8 @@ public class PlayerControl : CharacterBehaviour
 				npc = getNPCStand.GetNPC();
 				PlayAnimation("idle", "stand2");
 				clearState = "none";
-				// Unlike the stand point branch, this one does not check GetNPC for null before
-				// using it.
+				// A play point that holds no child has no one to walk to.
+				if (npc == null) yield break;
 				GameObject playTarget = npc.transform.FindChild("BackPoint").gameObject;
 				PlayerGetDestination(playTarget);
 				yield return StartCoroutine_Auto(StopCharacterMoveTo());
