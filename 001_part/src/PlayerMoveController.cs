@@ -242,9 +242,10 @@ using System.Linq;
       else if (clearState == CState.Delivery && getGameManager.queueDeliver.Count > 0)
       {
         // The box animation starts 1.75 seconds after this call, because this coroutine is
-        // restarted every frame. Many delayed starts can be queued at once.
+        // restarted every frame. Many delayed starts can be queued at once; those that come
+        // during the openBox2 finish (isClearing) leave it playing.
         yield return new UnityEngine.WaitForSeconds(1.75f);
-        if (!animation.IsPlaying("openBox1")) {
+        if (!isClearing && !animation.IsPlaying("openBox1")) {
           animation["openBox1"].wrapMode = UnityEngine.WrapMode.Loop;
           PlayAnimation("openBox1");
         }
@@ -341,10 +342,10 @@ using System.Linq;
           timeToClear = 0;
           firstQueueAskInfoComponent.clearAskInfo = true;
           firstQueueAskInfoComponent.isClearing = false;
-          // The half-second wait comes before going idle. During it, the state is still Clear and
-          // the timer is already 0.
-          yield return new UnityEngine.WaitForSeconds(0.5f);
+          // Going idle before the half-second wait keeps the coroutines started in the meantime
+          // from serving the desk again.
           playerState = PState.Idle;
+          yield return new UnityEngine.WaitForSeconds(0.5f);
           isClearing = false;
         }
       }
@@ -388,10 +389,10 @@ using System.Linq;
           isClearing = false;
         }
       }
-      else if (clearState == CState.Delivery && getGameManager.queueDeliver.Count > 0)
+      else if (clearState == CState.Delivery && getGameManager.queueDeliver.Count > 0 && !isClearing)
       {
         // A delivery locks input for the whole unpacking, including the 2-second openBox2
-        // animation after the timer is done.
+        // animation after the timer is done, which isClearing marks.
         playerCanControl = false;
         StartCoroutine(PlayerPlayAnimation());
         timeToClear += UnityEngine.Time.deltaTime;
@@ -403,6 +404,7 @@ using System.Linq;
           timeToClear = 0;
           firstQueueDeliveryComponent.clearDelivery = true;
           firstQueueDeliveryComponent.isClearing = false;
+          isClearing = true;
           PlayAnimation("openBox2");
           yield return new UnityEngine.WaitForSeconds(2.0f);
           playerState = PState.Idle;
@@ -573,7 +575,7 @@ using System.Linq;
         getObj = getNPCStand.GetNPC();
         // Setting clearable to false claims the customer, so a second click cannot assign it
         // again.
-        if (((NPCControl)getObj.GetComponent(typeof(NPCControl))).clearable)
+        if (getObj != null && ((NPCControl)getObj.GetComponent(typeof(NPCControl))).clearable)
         {
           ((NPCControl)getObj.GetComponent(typeof(NPCControl))).clearable = false;
           playerState = PState.Walk;
