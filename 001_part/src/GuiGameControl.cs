@@ -467,7 +467,7 @@ public class GuiGameControl : MonoBehaviour
 				UnityEngine.Object.Destroy(uiBonusMoney[2], 3f);
 			}
 		}
-		if (gameManager.totalMoney < gameManager.moneyTarget)
+		if (gameManager.totalMoney >= 0 && gameManager.totalMoney < gameManager.moneyTarget)
 		{
 			float num17 = UnityBuiltins.parseFloat(gameManager.totalMoney) / UnityBuiltins.parseFloat(gameManager.moneyTarget);
 			float num18 = num17 * 260f;

@@ -26,15 +26,15 @@ public class StandPointControl : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// True only when every point is free, not when at least one is.
+	/// True when at least one point is free.
 	/// </summary>
 	public virtual bool hasAvailableStandPoint ()
 	{
 		foreach (StandPoint point	in	 standPoint) {
-			if (!point.isAvailable ()) {
-				return false;
+			if (point.isAvailable ()) {
+				return true;
 			}
 		}
-		return true;
+		return false;
 	}
 }
