@@ -375,7 +375,7 @@ public class InviteManager : MonoBehaviour
                                 name = firstName.Substring(0, 7);
                                 name = name + "..";
                             }
-                            if (length >= 17)
+                            if (length >= 17 && length - (i + 1) >= 7)
                             {
                                 lastName = firstName.Substring(i + 1, 7);
                                 lastName = lastName + "..";

@@ -1054,6 +1054,7 @@ public class NPCControl : MonoBehaviour {
 							if(startDisturbingTime > disturbingTime){
 								startDisturbingTime = 0;
 								npcState = StateBehaviour.WalkOut;
+								isStartDisturbing = false;
 								neck.localEulerAngles = new Vector3(0, neck.localEulerAngles.y, neck.localEulerAngles.z);
 								gameManager.disturbNPCInScene -= 1;
 								playingPoint.collider.enabled = false;

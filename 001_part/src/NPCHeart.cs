@@ -43,6 +43,7 @@ public class NPCHeart : MonoBehaviour
 	public virtual void StopWarnHeart()
 	{
 		pingpong = false;
+		pAdd = 0;
 		Rect inset = heart.pixelInset;
 		inset.width = originSize.x;
 		inset.height = originSize.y;
